@@ -143,16 +143,14 @@ namespace WebEcs
             }
             else
             {
-                // This branch passes ieDriver before it has been assigned, so these two helpers
-                // receive its current value here and not the driver created on the next lines.
-                new AutoDialog.AutoIePopUp(this, ieDriver);
-                new CheckForUserAbort(this, ieDriver);
-
                 WriteCaptureFile("Initializing IE driver", 0);
                 // The driver is made visible only in view mode, so unattended runs stay hidden.
                 ieDriver = new IeDriver();
                 ieDriver.InitializeCaptureLog(XmlCaptureWriter);
                 ieDriver.MakeVisible(CheckIfUsingViewMode());
+
+                new AutoDialog.AutoIePopUp(this, ieDriver);
+                new CheckForUserAbort(this, ieDriver);
 
                 // loop through and process any uploading or downloading
                 AutomateWebsite();
@@ -567,21 +565,21 @@ namespace WebEcs
                 if (sTransmitMode.Equals("2") || sTransmitMode.Equals("4"))
                 {
                     // navigate to Manage Claims Payments Page link
-                    WriteActivityFile("Navigating to file upload page, clicking link '" + webScript.sManageClaimsPaymentsLink + "'");
-                    WriteCaptureFile("Navigating to file upload page, clicking link '" + webScript.sManageClaimsPaymentsLink + "'", 0);
+                    WriteActivityFile("Navigating to file download page, clicking link '" + webScript.sManageClaimsPaymentsLink + "'");
+                    WriteCaptureFile("Navigating to file download page, clicking link '" + webScript.sManageClaimsPaymentsLink + "'", 0);
                     ieDriver.ClickLink(webScript.sManageClaimsPaymentsLink, true);
                     Thread.Sleep(1000);
 
                     // navigate to Batch Process Claims Page link
-                    WriteActivityFile("Navigating to file upload page, clicking link '" + webScript.sBatchProcessClaimsLink + "'");
-                    WriteCaptureFile("Navigating to file upload page, clicking link '" + webScript.sBatchProcessClaimsLink + "'", 0);
+                    WriteActivityFile("Navigating to file download page, clicking link '" + webScript.sBatchProcessClaimsLink + "'");
+                    WriteCaptureFile("Navigating to file download page, clicking link '" + webScript.sBatchProcessClaimsLink + "'", 0);
                     ieDriver.ClickLink(webScript.sBatchProcessClaimsLink, true);
                     Thread.Sleep(1000);
                 }
 
                 // navigate to Download Batch Files Page link
-                WriteActivityFile("Navigating to file upload page, clicking link '" + webScript.sDownloadResponsesLink + "'");
-                WriteCaptureFile("Navigating to file upload page, clicking link '" + webScript.sDownloadResponsesLink + "'", 0);
+                WriteActivityFile("Navigating to file download page, clicking link '" + webScript.sDownloadResponsesLink + "'");
+                WriteCaptureFile("Navigating to file download page, clicking link '" + webScript.sDownloadResponsesLink + "'", 0);
                 ieDriver.ClickLink(webScript.sDownloadResponsesLink, true);
                 Thread.Sleep(1000);
 
@@ -801,8 +799,7 @@ namespace WebEcs
             }
             catch (Exception e)
             {
-                // This message reuses the upload wording although it reports a download failure.
-                WriteExceptionError("Could not set selection boxes for upload", e);
+                WriteExceptionError("Could not set selection boxes for download", e);
                 return false;
             }
         }
