@@ -112,26 +112,29 @@ namespace WebEcs
             }
         }
 
+        // copy the text of a recognised element into its value; other elements are passed over
         private void ProcessStartupScriptElement(XmlTextReader xtrReader)
         {
-            string sName = xtrReader.Name;
-            xtrReader.Read();
-            string sValue = xtrReader.ReadString();
-
-            switch (sName)
+            switch (xtrReader.Name)
             {
-                case TRANSMIT_MODE: sTransmitMode = sValue; break;
-                case RUN_MODE: sRunMode = sValue; break;
-                case USERNAME: sUsername = sValue; break;
-                case PASSWORD: sPassword = sValue; break;
-                case NEW_PASSWORD: sNewPassword = sValue; break;
-                case SUBMITTER_ID: sSubmitterId = sValue; break;
-                case DOWNLOAD_FROM: sDownloadFrom = sValue; break;
-                case DOWNLOAD_THRU: sDownloadThru = sValue; break;
-                case FILE_TYPE: alFileTypes.Add(sValue); break;
-                case VIEW_MODE: bViewMode = sValue.Equals("1"); break;
-                case WEB_BROWSER: bWebBrowser = sValue.Equals("1"); break;
+                case TRANSMIT_MODE: sTransmitMode = ReadElementText(xtrReader); break;
+                case RUN_MODE: sRunMode = ReadElementText(xtrReader); break;
+                case USERNAME: sUsername = ReadElementText(xtrReader); break;
+                case PASSWORD: sPassword = ReadElementText(xtrReader); break;
+                case NEW_PASSWORD: sNewPassword = ReadElementText(xtrReader); break;
+                case SUBMITTER_ID: sSubmitterId = ReadElementText(xtrReader); break;
+                case DOWNLOAD_FROM: sDownloadFrom = ReadElementText(xtrReader); break;
+                case DOWNLOAD_THRU: sDownloadThru = ReadElementText(xtrReader); break;
+                case FILE_TYPE: alFileTypes.Add(ReadElementText(xtrReader)); break;
+                case VIEW_MODE: bViewMode = ReadElementText(xtrReader).Equals("1"); break;
+                case WEB_BROWSER: bWebBrowser = ReadElementText(xtrReader).Equals("1"); break;
             }
+        }
+
+        private string ReadElementText(XmlTextReader xtrReader)
+        {
+            xtrReader.Read();
+            return xtrReader.ReadString();
         }
 
         public bool CheckIfUsingViewMode()
