@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -161,6 +162,31 @@ namespace WebEcs.Tests
                 // the logout page's popup is answered
                 Assert.Contains("Closed IE popup 'Message from webpage'", pass.Capture);
                 Assert.Contains("Medicaid MA Web ECS Finished", pass.Activity);
+            }
+        }
+    }
+
+    public class ViewModeTests
+    {
+        [Fact]
+        public void ViewModeShowsInternetExplorerWhileItWorks()
+        {
+            using (Portal portal = new Portal())
+            {
+                Pass pass = new Pass(portal, "<TransmitMode>2</TransmitMode><ViewMode>1</ViewMode>" + Pass.Login);
+                string windows = "";
+                pass.Run(() =>
+                {
+                    for (int i = 0; i < 100 && !windows.Contains("Service Center - Windows Internet Explorer"); i++)
+                    {
+                        Thread.Sleep(200);
+                        ProcessStartInfo xwininfo = new ProcessStartInfo("xwininfo", "-root -tree") { UseShellExecute = false, RedirectStandardOutput = true };
+                        windows = Process.Start(xwininfo).StandardOutput.ReadToEnd();
+                    }
+                });
+
+                Assert.Contains("\"MassHealth Provider Online Service Center - Windows Internet Explorer\"", windows);
+                Assert.Contains("Login was successful", pass.Activity);
             }
         }
     }

@@ -10,10 +10,15 @@ namespace AxSHDocVw
 {
     public class AxWebBrowser : Control
     {
-        private readonly SHDocVw.InternetExplorer browser = new SHDocVw.InternetExplorer();
+        private readonly SHDocVw.InternetExplorer browser;
 
-        public AxWebBrowser()
+        public AxWebBrowser() : this(new SHDocVw.InternetExplorer())
         {
+        }
+
+        internal AxWebBrowser(SHDocVw.InternetExplorer internetExplorer)
+        {
+            browser = internetExplorer;
             BackColor = Color.White;
             browser.DocumentChanged += (sender, e) =>
             {

@@ -11,6 +11,8 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Windows.Forms;
+using AxSHDocVw;
 using HtmlAgilityPack;
 using Microsoft.Win32;
 using mshtml;
@@ -46,6 +48,7 @@ namespace SHDocVw
         private HTMLDocumentClass document;
         private int iNavigation;
         private volatile bool bBusy;
+        private Form window;
 
         // raised on the loading thread when a page has been loaded
         public event EventHandler DocumentChanged;
@@ -75,7 +78,33 @@ namespace SHDocVw
             get { return document == null ? "" : document.title; }
         }
 
-        public bool Visible { get; set; }
+        // shown, IE is a window of its own that shows the page's text under IE's frame title
+        public bool Visible
+        {
+            get { return window != null && window.Visible; }
+            set
+            {
+                if (value && window == null)
+                {
+                    ManualResetEvent shown = new ManualResetEvent(false);
+                    Thread thread = new Thread(() =>
+                    {
+                        window = new Form { Text = frame.Text, Width = 800, Height = 600 };
+                        window.Controls.Add(new AxWebBrowser(this) { Dock = DockStyle.Fill });
+                        window.Shown += (sender, e) => shown.Set();
+                        DocumentChanged += (sender, e) => window.BeginInvoke((MethodInvoker)(() => window.Text = frame.Text));
+                        Application.Run(window);
+                    }) { IsBackground = true };
+                    thread.SetApartmentState(ApartmentState.STA);
+                    thread.Start();
+                    shown.WaitOne();
+                }
+                else if (window != null)
+                {
+                    window.BeginInvoke((MethodInvoker)(() => window.Visible = value));
+                }
+            }
+        }
 
         public int HWND
         {
