@@ -90,6 +90,7 @@ namespace WebEcs.Tests
                 pass.Run();
 
                 Assert.Contains("Uploading Claims in Testing Mode", pass.Capture);
+                Assert.Contains("uploadBatchFiles_4_i_d11:uploadBatchFiles_4_id13' to upload file", pass.Capture);
                 Assert.Contains("was successfully uploaded", pass.Activity);
                 Assert.Single(Directory.GetFiles(portal.Uploads));
             }
@@ -162,6 +163,26 @@ namespace WebEcs.Tests
                 // the logout page's popup is answered
                 Assert.Contains("Closed IE popup 'Message from webpage'", pass.Capture);
                 Assert.Contains("Medicaid MA Web ECS Finished", pass.Activity);
+            }
+        }
+    }
+
+    public class SelectionErrorTests
+    {
+        [Theory]
+        [InlineData("1", "upload")]
+        [InlineData("2", "download")]
+        public void SubmitterIdThePortalDoesNotListEndsTheStepWithItsError(string transmitMode, string step)
+        {
+            using (Portal portal = new Portal())
+            {
+                Pass pass = new Pass(portal, "<TransmitMode>" + transmitMode + "</TransmitMode>" + Pass.Login.Replace("1100001", "9999999"));
+                File.WriteAllText(pass.Upload + "claims.837", "ISA*claims");
+                pass.Run();
+
+                Assert.StartsWith("3 Could not set selection boxes for " + step + ": ", pass.Errors);
+                Assert.Empty(Directory.GetFiles(portal.Uploads));
+                Assert.Contains("Logout", pass.Activity);
             }
         }
     }

@@ -75,7 +75,7 @@ namespace Win32
     }
 
     // a window of the stand-in: top-level windows and dialogs of the IE stand-in and their controls
-    public class Window
+    internal class Window
     {
         internal static readonly SortedDictionary<IntPtr, Window> All = new SortedDictionary<IntPtr, Window>(Comparer<IntPtr>.Create((a, b) => a.ToInt64().CompareTo(b.ToInt64())));
         private static int iLastHandle = 0x100;
@@ -87,7 +87,7 @@ namespace Win32
         public string Pressed;
         private readonly ManualResetEvent closed = new ManualResetEvent(false);
 
-        public Window(IntPtr parent, string className, string text)
+        internal Window(IntPtr parent, string className, string text)
         {
             Parent = parent;
             ClassName = className;
@@ -110,7 +110,7 @@ namespace Win32
 
         // opens a dialog with an edit box (unless editText is null) and buttons, and blocks until
         // it closes; returns the caption of the button pressed (null when closed without one)
-        public static string ShowDialog(string title, ref string editText, params string[] buttons)
+        internal static string ShowDialog(string title, ref string editText, params string[] buttons)
         {
             Window dialog = new Window(IntPtr.Zero, "#32770", title);
             Window edit = editText == null ? null : new Window(dialog.Handle, "Edit", editText);
@@ -126,7 +126,7 @@ namespace Win32
             return dialog.Pressed;
         }
 
-        public void Close(string pressed)
+        internal void Close(string pressed)
         {
             lock (All)
             {
