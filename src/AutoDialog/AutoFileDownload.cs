@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Threading;
 using WebEcs;
@@ -19,19 +18,9 @@ namespace AutoDialog
             sPath = sDirectory + sFileName;
             thread = new Thread(() =>
             {
-                IntPtr hDialog = DialogWindow.WaitFor(main.sFileDownloadDialogTitle, 0, 10);
-                if (hDialog == IntPtr.Zero)
+                if (DialogWindow.Answer(main, main.sFileDownloadDialogTitle, 0, 10, null, main.sSaveButtonCaption))
                 {
-                    return;
-                }
-                DialogWindow.PressButton(hDialog, main.sSaveButtonCaption);
-                main.WriteCaptureFile("Answered dialog '" + main.sFileDownloadDialogTitle + "' with '" + main.sSaveButtonCaption + "'", 0);
-                hDialog = DialogWindow.WaitFor(main.sSaveAsDialogTitle, 0, 10);
-                if (hDialog != IntPtr.Zero)
-                {
-                    DialogWindow.SetEditText(hDialog, sPath);
-                    DialogWindow.PressButton(hDialog, main.sSaveButtonCaption);
-                    main.WriteCaptureFile("Answered dialog '" + main.sSaveAsDialogTitle + "' with '" + sPath + "'", 0);
+                    DialogWindow.Answer(main, main.sSaveAsDialogTitle, 0, 10, sPath, main.sSaveButtonCaption);
                 }
             }) { IsBackground = true };
             thread.Start();

@@ -1,4 +1,3 @@
-using System;
 using System.Threading;
 using WebEcs;
 
@@ -15,16 +14,7 @@ namespace AutoDialog
         public AutoFileUpload(MedicaidMaMain main, IeDriver driver, string sPath)
         {
             uint uIeProcessId = DialogWindow.ProcessOf(driver.GetWindowHandle());
-            thread = new Thread(() =>
-            {
-                IntPtr hDialog = DialogWindow.WaitFor(main.sFileUploadDialogTitle, uIeProcessId, 30);
-                if (hDialog != IntPtr.Zero)
-                {
-                    DialogWindow.SetEditText(hDialog, sPath);
-                    DialogWindow.PressButton(hDialog, main.sOpenButtonCaption);
-                    main.WriteCaptureFile("Answered dialog '" + main.sFileUploadDialogTitle + "' with '" + sPath + "'", 0);
-                }
-            }) { IsBackground = true };
+            thread = new Thread(() => DialogWindow.Answer(main, main.sFileUploadDialogTitle, uIeProcessId, 30, sPath, main.sOpenButtonCaption)) { IsBackground = true };
             thread.Start();
         }
 
