@@ -141,11 +141,9 @@ namespace SHDocVw
         // the page at url, or null for an attachment, which goes through the download dialogs
         private HTMLDocumentClass Fetch(string url, byte[] postData, string contentType)
         {
-            Uri uri;
             try
             {
-                uri = new Uri(url);
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.CookieContainer = cookies;
                 if (postData != null)
                 {
