@@ -98,17 +98,19 @@ namespace WebEcs
         {
             if (File.Exists(STARTUP_SCRIPT_FILE))
             {
-                XmlTextReader xtrReader = new XmlTextReader(STARTUP_SCRIPT_FILE);
-                xtrReader.XmlResolver = null;
-                xtrReader.Read();
-                while (xtrReader.Read())
+                using (XmlTextReader xtrReader = new XmlTextReader(STARTUP_SCRIPT_FILE))
                 {
-                    if (xtrReader.IsStartElement())
+                    xtrReader.XmlResolver = null;
+                    xtrReader.Read();
+                    while (xtrReader.Read())
                     {
-                        ProcessStartupScriptElement(xtrReader);
+                        // an empty element has no text to read and keeps its value
+                        if (xtrReader.IsStartElement() && !xtrReader.IsEmptyElement)
+                        {
+                            ProcessStartupScriptElement(xtrReader);
+                        }
                     }
                 }
-                xtrReader.Close();
             }
         }
 

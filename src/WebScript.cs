@@ -185,27 +185,32 @@ namespace WebEcs
         {
             if (System.IO.File.Exists(MEDICAID_MA_SCRIPT_FILE))
             {
-                XmlTextReader xtrReader = new XmlTextReader(MEDICAID_MA_SCRIPT_FILE);
-                // With no resolver, DTDs and external entities named in the settings file are
-                // never fetched from disk or the network. Entities that need resolving then cannot
-                // be expanded, so the file should hold plain text values only.
-                xtrReader.XmlResolver = null;
-                // Moves off the initial state onto the first node, usually the XML declaration or
-                // the root element. The loop below starts with the node after it, so the root
-                // element itself is never handed to ProcessXmlElement; that is fine because the
-                // root carries no setting of its own.
-                xtrReader.Read();
-                // Reads the whole file in document order. A setting can sit at any depth, since
-                // only element names are compared. If the same element appears twice, the later
-                // value wins. Malformed XML raises an XmlException out of this method, after some
-                // fields may already have been overwritten.
-                while (xtrReader.Read())
+                // The using block closes the reader, and so releases the file, when reading ends or
+                // malformed XML throws.
+                using (XmlTextReader xtrReader = new XmlTextReader(MEDICAID_MA_SCRIPT_FILE))
                 {
-                    // IsStartElement skips whitespace, comments and processing instructions, so
-                    // only element start tags reach the name checks.
-                    if (xtrReader.IsStartElement())
+                    // With no resolver, DTDs and external entities named in the settings file are
+                    // never fetched from disk or the network. Entities that need resolving then cannot
+                    // be expanded, so the file should hold plain text values only.
+                    xtrReader.XmlResolver = null;
+                    // Moves off the initial state onto the first node, usually the XML declaration or
+                    // the root element. The loop below starts with the node after it, so the root
+                    // element itself is never handed to ProcessXmlElement; that is fine because the
+                    // root carries no setting of its own.
+                    xtrReader.Read();
+                    // Reads the whole file in document order. A setting can sit at any depth, since
+                    // only element names are compared. If the same element appears twice, the later
+                    // value wins. Malformed XML raises an XmlException out of this method, after some
+                    // fields may already have been overwritten.
+                    while (xtrReader.Read())
                     {
-                        ProcessXmlElement(xtrReader);
+                        // IsStartElement skips whitespace, comments and processing instructions, so
+                        // only element start tags reach the name checks. An empty element such as
+                        // <HomeUrl/> has no content to read and is passed over, keeping its default.
+                        if (xtrReader.IsStartElement() && !xtrReader.IsEmptyElement)
+                        {
+                            ProcessXmlElement(xtrReader);
+                        }
                     }
                 }
             }
@@ -223,8 +228,9 @@ namespace WebEcs
             // element's content, and ReadString then collects that text and stops at the end tag.
             // After those steps Name no longer matches any of the later constants, so the
             // remaining checks fall through. For an element written as
-            // <ScriptVersion>3</ScriptVersion>, sVersion becomes "3". An element with no text sets
-            // its field to the empty string rather than leaving the default.
+            // <ScriptVersion>3</ScriptVersion>, sVersion becomes "3". An element with no text, as
+            // <ScriptVersion></ScriptVersion>, sets its field to the empty string rather than
+            // leaving the default.
             if (xtrReader.Name == SCRIPT_VERSION)
             {
                 xtrReader.Read();
