@@ -29,7 +29,7 @@ namespace WebEcs
         private const string LOGIN_NAME_EDITBOX = "LoginNameEditBox";
         private const string PASSWORD_EDITBOX = "PasswordEditBox";
         private const string SUBMIT_BUTTON = "SubmitButton";
-        private const string PASSWORD_EXPIRED_MESSSAGE = "PasswordExpiredMessage";
+        private const string PASSWORD_EXPIRED_MESSAGE = "PasswordExpiredMessage";
         private const string CURRENT_PASSWORD_EDITBOX = "CurrentPasswordEditBox";
         private const string NEW_PASSWORD_EDITBOX = "NewPasswordEditBox";
         private const string CONFIRM_NEW_PASSWORD_EDITBOX = "ConfirmNewPasswordEditBox";
@@ -296,7 +296,7 @@ namespace WebEcs
                 xtrReader.Read();
                 this.sSubmitButton = xtrReader.ReadString();
             }
-            if (xtrReader.Name == PASSWORD_EXPIRED_MESSSAGE)
+            if (xtrReader.Name == PASSWORD_EXPIRED_MESSAGE)
             {
                 xtrReader.Read();
                 this.sPasswordExpiredMessage = xtrReader.ReadString();
